@@ -30,6 +30,7 @@ public class AdScheme : MonoBehaviour
 	{
 		if (Instance == null) {
 			Instance = this;
+			Init ();
 		}
 	}
 

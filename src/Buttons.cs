@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.iOS;
 
 /// <summary>
 /// Handlers wired to UI buttons. Most forward straight to a service singleton.

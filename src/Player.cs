@@ -1,5 +1,4 @@
 using UnityEngine;
-using CJ.Framework;
 
 public class Player : MonoBehaviour
 {
@@ -99,7 +98,7 @@ public class Player : MonoBehaviour
 
 	void CheckOutOfScreen ()
 	{
-		if (IsOutOfScreen ()) {
+		if (IsOutOfScreen () && GlobalData.isInGamePlay) {
 			GameManager.Instance.DoGameOver ();
 		}
 	}

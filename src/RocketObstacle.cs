@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityIntensity;
 
 public class RocketObstacle : MonoBehaviour
 {
