@@ -32,8 +32,8 @@ public static class Example
 	}
 
 	/// <summary>
-	/// Starts the game as the engine does: scene 0 first. The studio's server is looked for on
-	/// this machine unless WWW_HOSTS says otherwise.
+	/// Starts the game as the engine does: scene 0 and its first frame. The studio's server is
+	/// looked for on this machine unless WWW_HOSTS says otherwise.
 	/// </summary>
 	public static void Start( int seed )
 	{
@@ -42,6 +42,7 @@ public static class Example
 		Engine.sceneBuilder = Build;
 		Engine.sceneNames = new[] { "Game", "Stat", "Language", "More", "Purchase", "IncentiveWheel" };
 		Engine.Load( 0, true );
+		Engine.Frame();
 	}
 
 	public static void Run( string command )

@@ -1,6 +1,7 @@
 // Stand-ins for the outside services the game talks to: billing (the app store), the ad network,
 // game services (leaderboard and achievements), Facebook and analytics. None of them can be had
-// here; each prints what is asked. Billing answers unpaid; the others report success.
+// here; each prints what is asked. Billing answers unpaid; the others report success, and the ad
+// network has a video ready unless isVideoReady is cleared.
 using System;
 
 namespace StandIns
@@ -25,6 +26,8 @@ namespace StandIns
 
 	public static class AdNetwork
 	{
+		public static bool isVideoReady = true;
+
 		public static void Init()
 		{
 			Console.WriteLine( "Ads: init" );
@@ -32,7 +35,7 @@ namespace StandIns
 
 		public static bool IsVideoReady()
 		{
-			return true;
+			return isVideoReady;
 		}
 
 		public static void ShowInterstitial()
