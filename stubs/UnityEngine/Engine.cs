@@ -22,7 +22,7 @@ namespace UnityEngine
 		/// As in Unity, an exception in a script is logged and the frame goes on; off, it is thrown.
 		/// </summary>
 		public static bool logErrors;
-		public static int frameCount;
+		internal static int frameCount;
 
 		internal static List<GameObject> roots = new List<GameObject>();
 		internal static List<Object> destroyQueue = new List<Object>();

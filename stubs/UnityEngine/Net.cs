@@ -57,8 +57,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone { get { return task.IsCompleted; } }
-
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString( bytes ); } }
 
 		internal void Wait()
