@@ -160,21 +160,12 @@ namespace UnityEngine
 			return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 		}
 
-		static void Call( List<MonoBehaviour> live, string message )
-		{
-			foreach( MonoBehaviour b in live ) {
-				if( IsLive( b ) ) {
-					Send( b, message );
-				}
-			}
-		}
-
 		internal static void SendAll( string message, object argument )
 		{
 			Call( Behaviours(), message, argument );
 		}
 
-		static void Call( List<MonoBehaviour> live, string message, object argument )
+		static void Call( List<MonoBehaviour> live, string message, object argument = null )
 		{
 			foreach( MonoBehaviour b in live ) {
 				if( IsLive( b ) ) {
