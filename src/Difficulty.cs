@@ -56,10 +56,10 @@ public class Difficulty : MonoBehaviour
 			currentInverseRotationSpeed = GamePlay.current.player.inverseRotationSpeed;
 		}
 			
-		// Both ends stay fixed between thresholds, so the result depends on frame time. At 60 fps
-		// t is about 0.083, giving about 25.08 between 25 and 26.
-		GamePlay.current.player.forwardSpeed = Mathf.Lerp( currentForwardSpeed, targetForwardSpeed, Time.deltaTime / 0.2f );
-		GamePlay.current.player.inverseRotationSpeed = Mathf.Lerp( currentInverseRotationSpeed, targetInverseRotationSpeed, Time.deltaTime / 0.2f );
+		// Each frame closes deltaTime / 0.2 of the remaining gap, so the speeds reach the table's
+		// values, most of the way in about 0.2 s.
+		GamePlay.current.player.forwardSpeed = currentForwardSpeed = Mathf.Lerp( currentForwardSpeed, targetForwardSpeed, Time.deltaTime / 0.2f );
+		GamePlay.current.player.inverseRotationSpeed = currentInverseRotationSpeed = Mathf.Lerp( currentInverseRotationSpeed, targetInverseRotationSpeed, Time.deltaTime / 0.2f );
 	}
 	
 	/// <summary>
