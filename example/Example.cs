@@ -80,7 +80,7 @@ public static class Example
 	{
 		string[] parts = handler.Split( '.' );
 		Type type = typeof( GameManager ).Assembly.GetType( parts[0] );
-		foreach( GameObject g in Engine.Objects( true ) ) {
+		foreach( GameObject g in Engine.Objects() ) {
 			Component target = type == null ? null : g.GetComponent( type );
 			if( target != null && ( objectName == null || g.name == objectName ) ) {
 				if( target is Buttons buttons && parts[1] != "PlaySound" && parts[1] != "Facebook" ) {
@@ -99,7 +99,7 @@ public static class Example
 	public static string Show()
 	{
 		string shown = "scene " + Application.loadedLevel + " " + Application.loadedLevelName + "\n";
-		foreach( GameObject g in Engine.Objects( true ) ) {
+		foreach( GameObject g in Engine.Objects() ) {
 			if( g.GetComponent<Text>() != null ) {
 				shown += "  " + g.name + ": " + g.GetComponent<Text>().text + "\n";
 			}

@@ -30,16 +30,6 @@ namespace UnityEngine
 			return !( a == b );
 		}
 
-		public override bool Equals( object other )
-		{
-			return base.Equals( other );
-		}
-
-		public override int GetHashCode()
-		{
-			return base.GetHashCode();
-		}
-
 		internal Object Copy()
 		{
 			return (Object)MemberwiseClone();
@@ -128,7 +118,7 @@ namespace UnityEngine
 
 		public static GameObject Find( string name )
 		{
-			foreach( GameObject g in Engine.Objects( true ) ) {
+			foreach( GameObject g in Engine.Objects() ) {
 				if( g.name == name ) {
 					return g;
 				}
@@ -138,7 +128,7 @@ namespace UnityEngine
 
 		public static GameObject FindGameObjectWithTag( string tag )
 		{
-			foreach( GameObject g in Engine.Objects( true ) ) {
+			foreach( GameObject g in Engine.Objects() ) {
 				if( g.tag == tag ) {
 					return g;
 				}
@@ -199,7 +189,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	public class Transform : Component
 	{

@@ -46,10 +46,11 @@ namespace UnityEngine
 				}
 			}
 			loadedLevel = index;
+			int kept = roots.Count;
 			building = true;
 			sceneBuilder( index );
 			building = false;
-			foreach( GameObject g in roots.ToArray() ) {
+			foreach( GameObject g in roots.GetRange( kept, roots.Count - kept ) ) {
 				Activate( g, true );
 			}
 			DestroyQueued();
@@ -122,9 +123,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Every object in the hierarchy, parents before children.
+		/// Every active object in the hierarchy, parents before children.
 		/// </summary>
-		public static IEnumerable<GameObject> Objects( bool activeOnly )
+		public static IEnumerable<GameObject> Objects()
 		{
 			Stack<GameObject> stack = new Stack<GameObject>();
 			for( int i = roots.Count - 1; i >= 0; i-- ) {
@@ -132,7 +133,7 @@ namespace UnityEngine
 			}
 			while( stack.Count > 0 ) {
 				GameObject g = stack.Pop();
-				if( g.destroyed || ( activeOnly && !g.isActive ) ) {
+				if( g.destroyed || !g.isActive ) {
 					continue;
 				}
 				yield return g;
@@ -145,7 +146,7 @@ namespace UnityEngine
 		internal static List<MonoBehaviour> Behaviours()
 		{
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
-			foreach( GameObject g in Objects( true ) ) {
+			foreach( GameObject g in Objects() ) {
 				foreach( Component c in g.components ) {
 					if( c is MonoBehaviour b && b.enabled ) {
 						list.Add( b );
@@ -259,7 +260,7 @@ namespace UnityEngine
 		/// </summary>
 		static void Activate( GameObject g, bool active )
 		{
-			if( !g.isActive || g.destroyed ) {
+			if( g.destroyed ) {
 				return;
 			}
 			foreach( Component c in g.components.ToArray() ) {
@@ -276,7 +277,9 @@ namespace UnityEngine
 				}
 			}
 			foreach( Transform child in g.transform.children.ToArray() ) {
-				Activate( child.gameObject, active );
+				if( child.gameObject.isActive ) {
+					Activate( child.gameObject, active );
+				}
 			}
 		}
 
@@ -434,11 +437,6 @@ namespace UnityEngine
 		{
 			return max <= min ? min : random.Next( min, max );
 		}
-
-		public static float Range( float min, float max )
-		{
-			return min + (float)random.NextDouble() * ( max - min );
-		}
 	}
 
 	public static class Debug
@@ -513,12 +511,6 @@ namespace UnityEngine
 		public static void SetInt( string key, int value ) { Set( key, value.ToString() ); }
 		public static void SetFloat( string key, float value ) { Set( key, value.ToString( System.Globalization.CultureInfo.InvariantCulture ) ); }
 		public static void SetString( string key, string value ) { Set( key, value ); }
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
 	}
 
 	public class TextAsset : Object

@@ -21,7 +21,7 @@ namespace UnityEngine
 		public static Camera main
 		{
 			get {
-				foreach( GameObject g in Engine.Objects( true ) ) {
+				foreach( GameObject g in Engine.Objects() ) {
 					if( g.tag == "MainCamera" && g.GetComponent<Camera>() != null ) {
 						return g.GetComponent<Camera>();
 					}

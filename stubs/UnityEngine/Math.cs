@@ -35,10 +35,6 @@ namespace UnityEngine
 			t = Mathf.Clamp01( t );
 			return a + ( b - a ) * t;
 		}
-
-		public static implicit operator Vector4( Vector3 v ) { return new Vector4( v.x, v.y, v.z, 0 ); }
-
-		public override string ToString() { return string.Format( "({0:F2}, {1:F2}, {2:F2})", x, y, z ); }
 	}
 
 	public struct Vector4
