@@ -33,6 +33,9 @@ public abstract class GameTest : IDisposable
 	{
 		Console.SetOut( console );
 		Engine.Reset();
+		if( Directory.Exists( Application.persistentDataPath ) ) {
+			Directory.Delete( Application.persistentDataPath, true );
+		}
 	}
 
 	protected static void SetStatic( Type type, string field, object value )
@@ -67,13 +70,14 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
-	/// A sphere on the layer, just ahead of the ball (or under it, outward from the tunnel's axis).
+	/// Plays a game without steering until it ends in the tunnel, then waits for the menu.
 	/// </summary>
-	protected void PutInPath( int layer, bool isUnder = false )
+	protected void PlayAGame()
 	{
-		Transform player = Player.Instance.transform;
-		GameObject thing = new GameObject( "InPath" ) { layer = layer };
-		thing.AddComponent<SphereCollider>().radius = isUnder ? 1 : 0.5f;
-		thing.transform.position = Player.Instance.mesh.transform.position + player.forward * 1.5f - ( isUnder ? player.up : Vector3.zero );
+		Run( "click Buttons.Play" );
+		for( int i = 0; i < 600 && GlobalData.isInGamePlay; i++ ) {
+			Run( "wait 0" );
+		}
+		Run( "wait 2" );
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -29,10 +30,11 @@ public class JobTests : GameTest
 		Start( "click Buttons.Play", "wait 1.9" );
 		Assert.False( ContextMenu.Instance.menu.activeSelf );
 		Assert.Equal( 0, ScoreManager.score );
-		Run( "wait 2.2" );
-		Assert.InRange( ScoreManager.score, 40, 60 );
+		Run( "wait 3.3" );
+		Assert.InRange( ScoreManager.score, 71, 85 );
 		Assert.Contains( "Score: " + ScoreManager.score, Screen );
-		Assert.InRange( Player.Instance.forwardSpeed, 25.05f, 26 );
+		Assert.InRange( Player.Instance.forwardSpeed, 29.5f, 30 );
+		Assert.InRange( Player.Instance.inverseRotationSpeed, 3.75f, 3.8f );
 		Assert.Equal( "1", Stat.GetTotalGamePlayed() );
 	}
 
@@ -53,20 +55,17 @@ public class JobTests : GameTest
 	[Fact]
 	public void CoinGivesARuby()
 	{
-		Start( "click Buttons.Play", "wait 0.5" );
-		PutInPath( 11 );
-		Run( "wait 0.3" );
-		Assert.Equal( 1, IStore.GetBalance( "vc" ) );
-		Assert.Equal( "1", ContextMenu.Instance.UIRubyBalance.text );
-		Assert.Contains( "sound: ruby", output.ToString() );
+		Start( "click Buttons.Play", "wait 5.3" );
+		Assert.InRange( IStore.GetBalance( "vc" ), 1, 10 );
+		Assert.Equal( IStore.GetBalance( "vc" ), Count( "sound: ruby" ) );
+		Assert.Equal( IStore.GetBalance( "vc" ).ToString(), ContextMenu.Instance.UIRubyBalance.text );
 	}
 
 	[Fact]
 	public void CrashOnAnObstacleEndsTheGameASecondLater()
 	{
-		Start( "click Buttons.Play", "wait 0.5" );
-		PutInPath( 12 );
-		Run( "wait 0.3" );
+		Example.Start( 4 );
+		Run( "click Buttons.Play", "wait 5.5" );
 		Assert.False( Player.Instance.gameObject.activeSelf );
 		Assert.True( Player.Instance.destroyParticleSystem.isPlaying );
 		Assert.True( CameraService.Instance.flashPanel.gameObject.activeSelf );
@@ -79,9 +78,7 @@ public class JobTests : GameTest
 	[Fact]
 	public void FallingThroughAGapDropsOutOfSightThenEndsTheGameOnce()
 	{
-		Start( "click Buttons.Play", "wait 0.5" );
-		PutInPath( 9, true );
-		Run( "wait 0.2" );
+		Start( "click Buttons.Play", "wait 5.5" );
 		Assert.True( GlobalData.isInGameOver && GlobalData.isInGamePlay );
 		Assert.Contains( "sound: fall", output.ToString() );
 		Run( "wait 1.5" );
@@ -93,11 +90,11 @@ public class JobTests : GameTest
 	public void GameOverShowsLastAndNewBestScore()
 	{
 		PlayerPrefs.SetInt( CONSTANT.KEY_HS, 30 );
-		Start( "click Buttons.Play", "wait 3.5" );
-		PutInPath( 12 );
-		Run( "wait 2.2" );
+		Start();
+		PlayAGame();
 		int last = ScoreManager.GetLastScore();
-		Assert.InRange( last, 31, 60 );
+		Assert.InRange( last, 31, 200 );
+		Assert.Equal( last, PlayerPrefs.GetInt( CONSTANT.KEY_HS ) );
 		Assert.Equal( 0, Application.loadedLevel );
 		Assert.Contains( "LastScore: " + last, Screen );
 		Assert.Contains( "BestScore: " + last, Screen );
@@ -109,29 +106,30 @@ public class JobTests : GameTest
 	public void RevivalVideoGoesOnFromTheLastScore()
 	{
 		PlayerPrefs.SetInt( CONSTANT.KEY_FIRST_AD_SERVED, 1 );
-		Start( "click Buttons.Play", "wait 3" );
-		PutInPath( 12 );
-		Run( "wait 2.2" );
+		Start();
+		PlayAGame();
 		Assert.Contains( "popup: REVIVAL", Screen );
 		int last = ScoreManager.GetLastScore();
-		Run( "click Notification.Submit", "wait 0.5" );
+		Run( "click Notification.Submit", "wait 0.6" );
 		Assert.Contains( "Ads: rewarded video shown", output.ToString() );
 		Assert.True( GlobalData.isInGamePlay && GlobalData.isToStartMainGame );
 		Assert.False( ContextMenu.Instance.menu.activeSelf );
-		Assert.InRange( ScoreManager.score, last, last + 15 );
+		// The speed saved at game over: Difficulty's 30 from score 70.
+		Assert.Equal( 30, Player.Instance.forwardSpeed, 2 );
+		Assert.InRange( ScoreManager.score, last + 1, last + 15 );
 	}
 
 	[Fact]
 	public void RevivalCountdownRunsOutAndCountsTheScore()
 	{
 		PlayerPrefs.SetInt( CONSTANT.KEY_FIRST_AD_SERVED, 1 );
-		Start( "click Buttons.Play", "wait 3" );
-		PutInPath( 12 );
-		Run( "wait 2.2" );
-		Run( "wait 4" );
+		Start();
+		PlayAGame();
+		Run( "wait 3.5" );
 		Assert.Contains( "popup: REVIVAL", Screen );
-		Run( "wait 1.5" );
+		Run( "wait 2" );
 		Assert.DoesNotContain( "popup", Screen );
+		Assert.Equal( 1, Notification.Notify.UIRevivalImage.GetComponent<Revival>().full.fillAmount );
 		Assert.Equal( ScoreManager.GetLastScore(), PlayerPrefs.GetInt( "stat_score" ) );
 		Assert.False( GlobalData.isInGamePlay );
 	}
@@ -208,23 +206,23 @@ public class JobTests : GameTest
 	[Fact]
 	public void ShopSellsCharactersForHundredRubiesAndTheChoiceIsWorn()
 	{
-		PlayerPrefs.SetInt( "vc", 150 );
+		PlayerPrefs.SetInt( "vc", 100 );
+		PlayerPrefs.SetInt( "owned_Blue", 1 );
 		Start( "click Buttons.PurchasePage", "wait 2" );
-		Assert.Equal( 3, Screen.Split( "Price" ).Length - 1 );
-		Assert.Contains( "Balance: 150", Screen );
+		Assert.Equal( 2, Screen.Split( "Price" ).Length - 1 );
+		Assert.Contains( "Balance: 100", Screen );
 		Run( "click PlayerInfo.Select Blue" );
-		Assert.True( IStore.IsPurchased( "Blue" ) );
-		Assert.Contains( "Balance: 50", Screen );
-		Assert.Contains( "sound: celebrate", output.ToString() );
+		Assert.Equal( "Selected", GameObject.Find( "Blue" ).GetComponent<PlayerInfo>().bg.sprite.name );
 		Run( "click PlayerInfo.Select Green" );
-		Assert.False( IStore.IsPurchased( "Green" ) );
+		Assert.True( IStore.IsPurchased( "Green" ) );
+		Assert.Contains( "Balance: 0", Screen );
+		Assert.Contains( "sound: celebrate", output.ToString() );
+		Run( "click PlayerInfo.Select Gold" );
+		Assert.False( IStore.IsPurchased( "Gold" ) );
 		Assert.Contains( "sound: notEnoughRuby", output.ToString() );
 		Assert.Equal( "isTrigger", GameObject.Find( "Holder" ).GetComponent<Animator>().trigger );
-		Run( "click PlayerInfo.Select Red", "click PlayerInfo.Select Blue" );
-		Assert.Equal( "Selected", GameObject.Find( "Blue" ).GetComponent<PlayerInfo>().bg.sprite.name );
-		Assert.Contains( "Balance: 50", Screen );
 		Run( "key Escape", "wait 2" );
-		Assert.Contains( "ball: Blue", Screen );
+		Assert.Contains( "ball: Green", Screen );
 	}
 
 	[Fact]
@@ -233,12 +231,35 @@ public class JobTests : GameTest
 		Start( "wait 0.1", "click Buttons.RemoveAd", "wait 0.5" );
 		Assert.Contains( "popup: ERROR", Screen );
 		Run( "click Buttons.RestorePurchase" );
-		Assert.False( IStore.IsPurchased( ".removead" ) );
+		Assert.Contains( "Billing: restore", output.ToString() );
+		StandIns.AdNetwork.isVideoReady = false;
 		SetAdCounters( 71, 0 );
-		Run( "click Buttons.Play", "wait 0.5" );
-		PutInPath( 12 );
-		Run( "wait 1.2" );
+		PlayAGame();
 		Assert.Contains( "Ads: interstitial shown", output.ToString() );
+	}
+
+	[Fact]
+	public void AdsFollowTheGameCountTheLastAdAndTheVideo()
+	{
+		PlayerPrefs.SetInt( CONSTANT.KEY_FIRST_AD_SERVED, 1 );
+		PlayerPrefs.SetInt( CONSTANT.KEY_HS, 1000 );
+		Start();
+		SetAdCounters( 31, 1 );
+		PlayAGame();
+		Assert.DoesNotContain( "popup", Screen );
+		PlayAGame();
+		Assert.Contains( "popup: REVIVAL", Screen );
+		Run( "click Notification.ClosePopUp", "wait 1" );
+		SetAdCounters( 61, 0 );
+		PlayAGame();
+		Assert.DoesNotContain( "popup", Screen );
+		Assert.Equal( 1, Count( "Ads: interstitial shown" ) );
+		StandIns.AdNetwork.isVideoReady = false;
+		PlayerPrefs.SetInt( CONSTANT.KEY_HS, 0 );
+		SetAdCounters( 61, 0 );
+		PlayAGame();
+		Assert.DoesNotContain( "popup", Screen );
+		Assert.Equal( 2, Count( "Ads: interstitial shown" ) );
 	}
 
 	[Fact]
@@ -270,8 +291,21 @@ public class JobTests : GameTest
 		Start( "wait 0.1", "click Buttons.Leaderboard", "click Buttons.Achievement" );
 		Assert.Contains( "Game services: leaderboard " + CONSTANT.LEADERBOARD_ID, output.ToString() );
 		Assert.Contains( "Game services: achievements", output.ToString() );
-		Services.API.AchievementAPI.UnlockAchievement( "first_run", 100 );
+		string file = Path.Combine( Application.persistentDataPath, "native.txt" );
+		using( FileStream native = File.Create( file ) ) {
+			int stdout = dup( 1 );
+			dup2( (int)native.SafeFileHandle.DangerousGetHandle(), 1 );
+			Services.API.AchievementAPI.UnlockAchievement( "first_run", 100 );
+			dup2( stdout, 1 );
+		}
+		Assert.Equal( "iOS: achievement first_run unlocked at 100.0\n", File.ReadAllText( file ) );
 	}
+
+	[DllImport( "libc" )]
+	static extern int dup( int fd );
+
+	[DllImport( "libc" )]
+	static extern int dup2( int fd, int fd2 );
 
 	[Fact]
 	public void FacebookOptionsEachRewardOnSuccess()

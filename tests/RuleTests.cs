@@ -32,35 +32,6 @@ public class RuleTests : GameTest
 		Assert.Equal( FullScreenAdType.NONE, ads.DetermineAdTypeToShow( 61 ) );
 		Assert.Equal( FullScreenAdType.REWARDED, ads.DetermineAdTypeToShow( 61 ) );
 
-		SetAdCounters( 31, 3 );
-		Assert.Equal( FullScreenAdType.REWARDED, ads.DetermineAdTypeToShow( 5 ) );
-		Assert.Equal( FullScreenAdType.INTERSTITIAL, ads.DetermineAdTypeToShow( 0 ) );
-		SetAdCounters( 31, 2 );
-		Assert.Equal( FullScreenAdType.NONE, ads.DetermineAdTypeToShow( 5 ) );
-		SetAdCounters( 61, 0 );
-		StandIns.AdNetwork.isVideoReady = false;
-		Assert.Equal( FullScreenAdType.INTERSTITIAL, ads.DetermineAdTypeToShow( 5 ) );
-	}
-
-	[Fact]
-	public void DifficultyTakesASpeedOnlyAtAThreshold()
-	{
-		Start();
-		Difficulty difficulty = GamePlay.current.difficulty;
-		Player player = Player.Instance;
-		Time.deltaTime = 0.2f;
-		foreach( var (score, speed, rotation) in new[] { ( 25, 26f, 3.55f ), ( 26, 26f, 3.55f ), ( 120, 35f, 4.2f ) } ) {
-			ScoreManager.score = score;
-			difficulty.UpdateDifficulty();
-			Assert.Equal( speed, player.forwardSpeed, 4 );
-			Assert.Equal( rotation, player.inverseRotationSpeed, 4 );
-		}
-		difficulty.SaveDifficulty();
-		player.forwardSpeed = 10;
-		ScoreManager.score = 121;
-		difficulty.SetLastDifficulty();
-		difficulty.UpdateDifficulty();
-		Assert.Equal( 35f, player.forwardSpeed, 4 );
 	}
 
 	[Fact]
@@ -103,24 +74,6 @@ public class RuleTests : GameTest
 		manager.CURRENT_STYLE = PlatformManager.PLATFORM_STYLE.SERIAL;
 		set.ChangeMaterialsToPlatform();
 		Assert.NotSame( ring.meshes[0].GetComponent<MeshRenderer>().material, ring.meshes[1].GetComponent<MeshRenderer>().material );
-	}
-
-	[Fact]
-	public void StoreKeepsBalanceAndOwnership()
-	{
-		Start();
-		Assert.True( IStore.IsPurchased( "Red" ) );
-		Assert.False( IStore.IsPurchased( "Blue" ) );
-		IStore.Give( "vc", 99 );
-		Assert.Equal( "99", ContextMenu.Instance.UIRubyBalance.text );
-		Assert.NotNull( GameObject.Find( "Coin(Clone)" ) );
-		Assert.False( IStore.Buy( "Blue" ) );
-		Assert.Equal( 99, IStore.GetBalance( "vc" ) );
-		IStore.Give( "vc", 1 );
-		Assert.True( IStore.Buy( "Blue" ) );
-		Assert.Equal( 0, IStore.GetBalance( "vc" ) );
-		Assert.True( IStore.IsPurchased( "Blue" ) );
-		Assert.False( IStore.Buy( ".removead" ) );
 	}
 
 	[Fact]
@@ -191,6 +144,7 @@ public class RuleTests : GameTest
 	public void MoreGamesLaterStartTakesAChangedListFromTheServer()
 	{
 		Start( "wait 0.1" );
+		string studio = WWW.hosts["www.ralvetro.example"];
 		WWW.hosts["www.ralvetro.example"] = "http://127.0.0.1:1";
 		Run( "click Buttons.CancelTutorial", "wait 2" );
 		Assert.Contains( "Cube Run", MoreGamesService.GetJSON() );
@@ -214,6 +168,7 @@ public class RuleTests : GameTest
 		WWW.hosts["www.ralvetro.example"] = "http://127.0.0.1:" + port;
 		Run( "click Buttons.CancelTutorial", "wait 1" );
 		server.Stop();
+		WWW.hosts["www.ralvetro.example"] = studio;
 		Assert.Contains( "Ball Drop", MoreGamesService.GetJSON() );
 		Assert.Equal( 4, MoreGamesService.GetTexture( "ball_drop.png" ).width );
 	}
