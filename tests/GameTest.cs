@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -8,12 +9,14 @@ using Xunit;
 
 /// <summary>
 /// Each test starts from nothing: no objects, no saved state, the static flags cleared. What the
-/// game and the stand-ins print is kept in output.
+/// game and the stand-ins print is kept in output. After it, its data folder goes and the studio's
+/// server address is put back.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
 	protected StringWriter output = new StringWriter();
 	private TextWriter console = Console.Out;
+	private Dictionary<string, string> hosts = new Dictionary<string, string>( WWW.hosts );
 
 	protected GameTest()
 	{
@@ -32,6 +35,7 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut( console );
+		WWW.hosts = hosts;
 		Engine.Reset();
 		if( Directory.Exists( Application.persistentDataPath ) ) {
 			Directory.Delete( Application.persistentDataPath, true );

@@ -144,7 +144,6 @@ public class RuleTests : GameTest
 	public void MoreGamesLaterStartTakesAChangedListFromTheServer()
 	{
 		Start( "wait 0.1" );
-		string studio = WWW.hosts["www.ralvetro.example"];
 		WWW.hosts["www.ralvetro.example"] = "http://127.0.0.1:1";
 		Run( "click Buttons.CancelTutorial", "wait 2" );
 		Assert.Contains( "Cube Run", MoreGamesService.GetJSON() );
@@ -168,7 +167,6 @@ public class RuleTests : GameTest
 		WWW.hosts["www.ralvetro.example"] = "http://127.0.0.1:" + port;
 		Run( "click Buttons.CancelTutorial", "wait 1" );
 		server.Stop();
-		WWW.hosts["www.ralvetro.example"] = studio;
 		Assert.Contains( "Ball Drop", MoreGamesService.GetJSON() );
 		Assert.Equal( 4, MoreGamesService.GetTexture( "ball_drop.png" ).width );
 	}
