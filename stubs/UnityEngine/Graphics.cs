@@ -21,12 +21,8 @@ namespace UnityEngine
 		public static Camera main
 		{
 			get {
-				foreach( GameObject g in Engine.Objects() ) {
-					if( g.tag == "MainCamera" && g.GetComponent<Camera>() != null ) {
-						return g.GetComponent<Camera>();
-					}
-				}
-				return null;
+				GameObject g = GameObject.FindGameObjectWithTag( "MainCamera" );
+				return g is null ? null : g.GetComponent<Camera>();
 			}
 		}
 
