@@ -141,7 +141,7 @@ public class PlatformManager : MonoBehaviour
 
 		PlatformObstacleSet platformObstacleSet = activePlatformSet.GetComponent<PlatformObstacleSet> ();
 
-		platformObstacleSet.serialMaterials = serialMaterialRotationKeyValue [(int)activePlatformSet.transform.rotation.eulerAngles.z];
+		platformObstacleSet.serialMaterials = serialMaterialRotationKeyValue [Mathf.RoundToInt (activePlatformSet.transform.rotation.eulerAngles.z)];
 
 		activePlatformObstacleSets.Add (platformObstacleSet);
 

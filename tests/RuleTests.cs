@@ -64,7 +64,7 @@ public class RuleTests : GameTest
 		PlatformObstacleSet before = manager.activePlatformObstacleSets[manager.activePlatformObstacleSets.Count - 2];
 		Assert.Equal( before.transform.position.z + before.size, set.transform.position.z );
 		Assert.True( set.transform.position.z > Player.Instance.transform.position.z + 60 );
-		Assert.Same( manager.serialMaterialRotationKeyValue[(int)set.transform.rotation.eulerAngles.z], set.serialMaterials );
+		Assert.Same( manager.serialMaterialRotationKeyValue[(int)manager.lastZRotation + 360], set.serialMaterials );
 		manager.CURRENT_STYLE = PlatformManager.PLATFORM_STYLE.SERIAL_LINE;
 		set.ChangeMaterialsToPlatform();
 		Platform ring = set.platforms[0];

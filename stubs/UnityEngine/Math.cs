@@ -101,21 +101,21 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get {
-				double sx = -2.0 * ( y * z - w * x );
-				double ex = Math.Asin( Math.Max( -1, Math.Min( 1, sx ) ) );
-				double ey = Math.Atan2( 2.0 * ( x * z + w * y ), 1 - 2.0 * ( x * x + y * y ) );
-				double ez = Math.Atan2( 2.0 * ( x * y + w * z ), 1 - 2.0 * ( x * x + z * z ) );
+				float sx = -2f * ( y * z - w * x );
+				float ex = MathF.Asin( Math.Max( -1f, Math.Min( 1f, sx ) ) );
+				float ey = MathF.Atan2( 2f * ( x * z + w * y ), 1 - 2f * ( x * x + y * y ) );
+				float ez = MathF.Atan2( 2f * ( x * y + w * z ), 1 - 2f * ( x * x + z * z ) );
 				return new Vector3( Degrees( ex ), Degrees( ey ), Degrees( ez ) );
 			}
 		}
 
 		/// <summary>
-		/// 0 to 360, rounded so that whole angles come out whole.
+		/// 0 to 360 in single precision, as the engine gives them: a whole angle may come back just under.
 		/// </summary>
-		static float Degrees( double radians )
+		static float Degrees( float radians )
 		{
-			double d = Math.Round( radians * 180 / Math.PI, 4 );
-			return (float)( d < 0 ? d + 360 : d >= 360 ? d - 360 : d );
+			float d = radians * 180 / MathF.PI;
+			return d < 0 ? d + 360 : d >= 360 ? d - 360 : d;
 		}
 
 		public static Quaternion operator *( Quaternion a, Quaternion b )
@@ -167,6 +167,11 @@ namespace UnityEngine
 		public static float Lerp( float a, float b, float t )
 		{
 			return a + ( b - a ) * Clamp01( t );
+		}
+
+		public static int RoundToInt( float value )
+		{
+			return (int)Math.Round( value, MidpointRounding.ToEven );
 		}
 	}
 }
