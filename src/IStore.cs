@@ -19,7 +19,7 @@ public class IStore
 	public static void Give( string id, int amount )
 	{
 		PlayerPrefs.SetInt( id, GetBalance( id ) + amount );
-		PurchaseManager.Insatnce.UpdateBalance();
+		PurchaseManager.Instance.UpdateBalance();
 		
 		if( CoinEffects.Instance != null ) {
 			CoinEffects.Instance.StartEffect();
@@ -52,7 +52,7 @@ public class IStore
 		}
 		PlayerPrefs.SetInt( "vc", GetBalance( "vc" ) - CHARACTER_PRICE );
 		PlayerPrefs.SetInt( KEY_OWNED + id, 1 );
-		PurchaseManager.Insatnce.UpdateBalance();
+		PurchaseManager.Instance.UpdateBalance();
 		return true;
 	}
 	
@@ -61,7 +61,7 @@ public class IStore
 	/// </summary>
 	public static bool IsPurchased( string id )
 	{
-		return PlayerPrefs.GetInt( KEY_OWNED + id ) == 1 || id == PurchaseManager.Insatnce.itemPrefabs[0].name;
+		return PlayerPrefs.GetInt( KEY_OWNED + id ) == 1 || id == PurchaseManager.Instance.itemPrefabs[0].name;
 	}
 	
 	public static void Restore()

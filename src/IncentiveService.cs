@@ -41,7 +41,7 @@ public class IncentiveService : MonoBehaviour
 	public void UnlockCharacter()
 	{
 		string why = null;
-		if( !PurchaseManager.Insatnce.IsCharactersAvailable() ) {
+		if( !PurchaseManager.Instance.IsCharactersAvailable() ) {
 			why = Localize.GetMemberName(() => Messages.all_characters_unlocked );
 		}
 		else if( IStore.GetBalance( "vc" ) < IStore.CHARACTER_PRICE ) {
@@ -54,7 +54,7 @@ public class IncentiveService : MonoBehaviour
 			return;
 		}
 		
-		GameObject character = PurchaseManager.Insatnce.UnlockRandomCharacter();
+		GameObject character = PurchaseManager.Instance.UnlockRandomCharacter();
 		SoundManager.Instance.PlaySound( SoundManager.Instance.celebrate );
 		
 		Notification.Notify.OpenPopUp( 

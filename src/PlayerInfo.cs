@@ -11,8 +11,8 @@ public class PlayerInfo : MonoBehaviour {
 
     public void Select()
     {
-        PurchaseManager.Insatnce.DeselectAll();
+        PurchaseManager.Instance.DeselectAll();
 
-        PurchaseManager.Insatnce.Select(this);
+        PurchaseManager.Instance.Select(this);
     }
 }

@@ -8,7 +8,7 @@ public class PurchaseManager : MonoBehaviour
     private const string LAST_PLAYER_TAG = "p_LastPlayer";
     private const string BALANCE_TAG = "Balance";
 
-    public static PurchaseManager Insatnce;
+    public static PurchaseManager Instance;
 
     public Sprite selectedSprite;
 
@@ -32,10 +32,10 @@ public class PurchaseManager : MonoBehaviour
 
     void Awake()
     {
-        if (Insatnce == null)
+        if (Instance == null)
         {
             DontDestroyOnLoad(gameObject);
-            Insatnce = this;
+            Instance = this;
         }
         else
         {

@@ -335,7 +335,7 @@ public class JobTests : GameTest
 			Run( "click Buttons.UnloackCharacter" );
 		}
 		Assert.Equal( 30, IStore.GetBalance( "vc" ) );
-		Assert.False( PurchaseManager.Insatnce.IsCharactersAvailable() );
+		Assert.False( PurchaseManager.Instance.IsCharactersAvailable() );
 		Assert.Contains( "ball: " + PlayerPrefs.GetString( "p_LastPlayer" ), Screen );
 		Run( "click Buttons.UnloackCharacter" );
 		Assert.Contains( "Every character is unlocked already.", Screen );
