@@ -185,7 +185,7 @@ public class Notification : MonoBehaviour
 
                 UIPAUSEImage.transform.localScale = PV.V_1_1_1;
 
-                ShowingPopUP();
+                ShowPopUpAtOnce();
 
                 break;
         }
@@ -291,7 +291,7 @@ public class Notification : MonoBehaviour
         }
     }
 
-    void ShowingPopUP()
+    void ShowPopUpAtOnce()
     {
         canvas.SetActive(true);
 
