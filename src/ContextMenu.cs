@@ -80,7 +80,7 @@ public class ContextMenu : MonoBehaviour
 			UIBestScoreBanner.SetActive( false );
 				
 			TransformService.Fade( UIBestScoreParticle, 0f, 0.2f,
-			(bool isDOne) => {
+			(bool isDone) => {
 				UIBestScoreCelebrationParent.SetActive( false );
 				UIBestScoreParticle.Stop();
 			});

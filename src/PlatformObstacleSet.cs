@@ -49,9 +49,9 @@ public class PlatformObstacleSet : MonoBehaviour
 		}
 
 		if (GlobalData.isInGamePlay) { 
-			int randomBool = Random.Range (0, 5);
+			int randomValue = Random.Range (0, 5);
 
-			if (randomBool == 0) {
+			if (randomValue == 0) {
 				int randomIndex = Random.Range (0, 12);
 
 				for (int i = 0; i < platforms.Length; i++) {

@@ -154,8 +154,8 @@ public class PurchaseManager : MonoBehaviour
         currentActiveItem = item;
         PlayerInfo info = currentActiveItem.GetComponent<PlayerInfo>();
         Player.Instance.meshRenderer.material = info.bodyMaterial;
-        ParticleSystemRenderer particleMaterial = (ParticleSystemRenderer)Player.Instance.destroyParticleSystem.GetComponent<Renderer>();
-        particleMaterial.material = info.bodyMaterial;
+        ParticleSystemRenderer particleRenderer = (ParticleSystemRenderer)Player.Instance.destroyParticleSystem.GetComponent<Renderer>();
+        particleRenderer.material = info.bodyMaterial;
     }
 
     void SpawnPlayerEffect(PlayerInfo info)
