@@ -32,7 +32,7 @@ public class Buttons : MonoBehaviour
 	{
 		SoundManager.Instance.PlaySound( SoundManager.Instance.button );
 		// Flips the Facebook options panel on or off.
-		IncentiveService.Instance.fbOption.SetActive( IncentiveService.Instance.fbOption.activeSelf ? false:true );
+		IncentiveService.Instance.fbOption.SetActive( !IncentiveService.Instance.fbOption.activeSelf );
 	}
 	
 	public void Help()

@@ -71,7 +71,7 @@ public class CameraService : MonoBehaviour
 	public void ResetPosition()
 	{
 		if( deltaTime < 1 ) {
-			deltaTime += Time.deltaTime / 1;
+			deltaTime += Time.deltaTime;
 		}
 		else {
 			deltaTime = 0;

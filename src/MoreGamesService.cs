@@ -217,14 +217,7 @@ public class MoreGamesService : MonoBehaviour
             yield return null;
         }
 
-        if (isCompleted)
-        {
-            isDone(true);
-        }
-        else
-        {
-            isDone(false);
-        }
+        isDone(isCompleted);
 
     }
 

@@ -49,7 +49,7 @@ public class Notification : MonoBehaviour
     {
         StartCoroutine(ShowingProgressBar((isShown) =>
         {
-            isShowing(isShown ? true : false);
+            isShowing(isShown);
         }));
     }
 
@@ -214,7 +214,7 @@ public class Notification : MonoBehaviour
     {
         StartCoroutine(ClosingPopUp((isClosed) =>
         {
-            done(isClosed ? true : false);
+            done(isClosed);
         }));
     }
 

@@ -147,7 +147,7 @@ public class Player : MonoBehaviour
 
 		if (GlobalData.isInGamePlay) {
 			rotationAngle.x = (rotationDirection < 0) ? 1 : -1;
-			rotationAngle.y = (rotationDirection < 0) ? 1 : 1;
+			rotationAngle.y = 1;
 		}
 
 		currentRotationAngle = (rotationDirection < 0) ? rotationAngleSpeed : -rotationAngleSpeed;
