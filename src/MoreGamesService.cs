@@ -102,7 +102,7 @@ public class MoreGamesService : MonoBehaviour
 
         for (int i = 0; i < node.Count; i++)
         {
-            GetTextureFromResources((string)node[i][2],
+            GetTextureFromResources(node[i][2],
             (done) =>
             {
                 imageProgress++;
@@ -194,7 +194,7 @@ public class MoreGamesService : MonoBehaviour
 
         while (i < jsonNode.Count)
         {
-            string imageName = (string)jsonNode[i][2];
+            string imageName = jsonNode[i][2];
 
             WWW www = new WWW("https://www.ralvetro.example/common/images/" + imageName + ".png");
             www.threadPriority = ThreadPriority.Low;
@@ -272,7 +272,7 @@ public class MoreGamesService : MonoBehaviour
 
     public static string GetURL(JSONNode jsonNode)
     {
-        return (string)jsonNode[3];
+        return jsonNode[3];
     }
 
     public static Texture2D GetTexture(string imageName)

@@ -107,7 +107,7 @@ public class PurchaseManager : MonoBehaviour
 
         for (int i = 0; i < itemPrefabs.Length; i++)
         {
-            GameObject tmpItem = Instantiate(itemPrefabs[i]) as GameObject;
+            GameObject tmpItem = Instantiate(itemPrefabs[i]);
             tmpItem.name = itemPrefabs[i].name;
             tmpItem.transform.parent = itemHolder.transform;
             tmpItem.transform.localScale = PV.V_1_1_1;
@@ -243,8 +243,7 @@ public class PurchaseManager : MonoBehaviour
     {
         for (int i = 0; i < currentItems.Length; i++)
         {
-            GameObject tmpItem = currentItems[i];
-            tmpItem.GetComponent<PlayerInfo>().bg.sprite = deselectedSprite;
+            currentItems[i].GetComponent<PlayerInfo>().bg.sprite = deselectedSprite;
         }
     }
 
@@ -278,8 +277,7 @@ public class PurchaseManager : MonoBehaviour
     {
         for (int i = 0; i < itemPrefabs.Length; i++)
         {
-            GameObject tmpItem = itemPrefabs[i];
-            if (IStore.IsPurchased(tmpItem.name) == false)
+            if (IStore.IsPurchased(itemPrefabs[i].name) == false)
             {
                 return true;
             }

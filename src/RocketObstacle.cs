@@ -10,7 +10,6 @@ public class RocketObstacle : MonoBehaviour
 
 	void Start ()
 	{
-		int oldQueue = meshRenderer.material.renderQueue;
 		meshRenderer.material.renderQueue = 6000;
 
 		for (int i = 0; i < trailRenderers.Length; i++) {
