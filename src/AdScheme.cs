@@ -85,11 +85,11 @@ public class AdScheme : MonoBehaviour
 	{
 		isToResetCounter = true;
 
-		if (!PlayerPrefs.HasKey ("FirstAdServed")) {
+		if (!PlayerPrefs.HasKey (CONSTANT.KEY_FIRST_AD_SERVED)) {
 			if (LAST_AD_TIME_COUNTER < CONST_FIRST_AD_WAIT) {
 				return FullScreenAdType.NONE;
 			} else {
-				PlayerPrefs.SetInt ("FirstAdServed", 1);
+				PlayerPrefs.SetInt (CONSTANT.KEY_FIRST_AD_SERVED, 1);
 			}
 		}
 
@@ -139,7 +139,7 @@ public class AdScheme : MonoBehaviour
 
 	public bool IsToShowRevivalExpert (int score)
 	{
-		return score > CONST_REVIVAL_MIN_SCORE && score > PlayerPrefs.GetInt ("key_hs") * CONST_REVIVAL_MIN_DISTANCE;
+		return score > CONST_REVIVAL_MIN_SCORE && score > PlayerPrefs.GetInt (CONSTANT.KEY_HS) * CONST_REVIVAL_MIN_DISTANCE;
 	}
 
 	public void ShowVideoAd (VideoType TYPE)
