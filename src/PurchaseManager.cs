@@ -218,7 +218,7 @@ public class PurchaseManager : MonoBehaviour
         }
         else
         {
-            if (IStore.GetBalance("vc") >= 100)
+            if (IStore.GetBalance("vc") >= IStore.CHARACTER_PRICE)
             {
                 IStore.Buy(info.gameObject.name);
 
