@@ -112,7 +112,7 @@ public class AdScheme : MonoBehaviour
 			}
 		}
 
-		return (FullScreenAdType.INTERSTITIAL);
+		return FullScreenAdType.INTERSTITIAL;
 	}
 
 	public FullScreenAdType RevivalIfNotInRevivalAlready ()

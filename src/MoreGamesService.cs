@@ -285,6 +285,6 @@ public class MoreGamesService : MonoBehaviour
 
     public void InitPath()
     {
-        path = (Application.persistentDataPath + "/");
+        path = Application.persistentDataPath + "/";
     }
 }

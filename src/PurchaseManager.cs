@@ -171,7 +171,7 @@ public class PurchaseManager : MonoBehaviour
 
         if (balanceInfo != null)
         {
-            balanceInfo.GetComponent<Text>().text = (IStore.GetBalance("vc")).ToString();
+            balanceInfo.GetComponent<Text>().text = IStore.GetBalance("vc").ToString();
         }
 
         if(balanceInfoParent == null)
@@ -184,7 +184,7 @@ public class PurchaseManager : MonoBehaviour
     {
         if (Application.loadedLevel == 0)
         {
-            ContextMenu.Instance.UIRubyBalance.text = (IStore.GetBalance("vc")).ToString();
+            ContextMenu.Instance.UIRubyBalance.text = IStore.GetBalance("vc").ToString();
         }
         else if(Application.loadedLevelName == "Purchase")
         {
